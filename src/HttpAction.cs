@@ -9,7 +9,6 @@ using System.Runtime.InteropServices.ComTypes;
 using System.Threading.Tasks;
 using WinPadTrainingApp.Model;
 using WinPadTrainingApp.Model.httpDataModel;
-using WinPadTrainingApp.Service;
 using WinPadTrainingApp.Uti;
 
 namespace WinPadTrainingApp

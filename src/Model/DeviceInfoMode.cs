@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using WinPadTrainingApp.Util.DbService;
 
 namespace WinPadTrainingApp.Model
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using WinPadTrainingApp.Model.httpDataModel;
-using WinPadTrainingApp.Util.DbService;
 
 namespace WinPadTrainingApp.Model
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using WinPadTrainingApp.Model.httpDataModel;
-using WinPadTrainingApp.Util.DbService;
 
 namespace WinPadTrainingApp.Model
 {

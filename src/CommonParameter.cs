@@ -1,0 +1,7 @@
+namespace WinPadTrainingApp
+{
+    public class CommonParameter
+    {
+        public enum TrainingModeTpye { None = 0 }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.ObjectModel;
+
+namespace WinPadTrainingApp.Model
+{
+    public class GetTrainPlanGroupDataType
+    {
+        public bool Result { get; set; }
+        public ObservableCollection<PlanGroupListModel> PlanGroups { get; set; }
+    }
+}
