@@ -7,7 +7,6 @@ using System.Data;
 using System.Linq;
 using System.Windows;
 using WinPadTrainingApp.Model;
-using WinPadTrainingApp.PageTraining;
 using WinPadTrainingApp.Uti;
 
 namespace WinPadTrainingApp.DAL
