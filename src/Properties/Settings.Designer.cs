@@ -24,7 +24,7 @@ namespace WinPadTrainingApp.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("zh-cn")]
+        [global::System.Configuration.DefaultSettingValueAttribute("tr_zh-cn")]
         public string UsedLang {
             get {
                 return ((string)(this["UsedLang"]));

@@ -174,7 +174,7 @@ namespace WinPadTrainingApp.UC
 
         static string defaultModeDesc;
         public static readonly DependencyProperty ModeDescProperty =
-            DependencyProperty.Register("ModeDesc", typeof(string), typeof(TrainingModeSelect), new UIPropertyMetadata(defaultModeDesc));
+            DependencyProperty.Register("ModeDesc", typeof(string), typeof(F80ModeSelect), new UIPropertyMetadata(defaultModeDesc));
         public string ModeDesc
         {
             get { return (string)GetValue(ModeDescProperty); }

@@ -129,6 +129,17 @@ namespace WinPadTrainingApp.UC
             set { SetValue(CanvasYProperty, value); }
         }
 
+        /// <summary>
+        /// Marks the icon that holds the test mode, wherever swaps have moved it.
+        /// </summary>
+        public static readonly DependencyProperty IsTestModeIconProperty =
+            DependencyProperty.Register("IsTestModeIcon", typeof(bool), typeof(GoldIcon), new UIPropertyMetadata(false));
+        public bool IsTestModeIcon
+        {
+            get { return (bool)GetValue(IsTestModeIconProperty); }
+            set { SetValue(IsTestModeIconProperty, value); }
+        }
+
         void LangChanged(string lang)
         {
             // Exact match ignoring case, unlike the substring test in F80ModeSelect. A bare

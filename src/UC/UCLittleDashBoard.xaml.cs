@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
-using WelvenorLib.API.Base;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using WinPadTrainingApp.ViewModel;
 using GalaSoft.MvvmLight.Messaging;
-using WinPadTrainingApp.Device;
 
 namespace WinPadTrainingApp.View
 {

@@ -8,7 +8,6 @@ using WinPadTrainingApp.UC;
 using WinPadTrainingApp.ViewModel;
 using System.Windows.Threading;
 using System.Resources;
-using WinPadTrainingApp.Device;
 
 namespace WinPadTrainingApp.View
 {

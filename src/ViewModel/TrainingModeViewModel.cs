@@ -65,8 +65,8 @@ namespace WinPadTrainingApp.ViewModel
         private bool firstEcc = true;
         private bool showAllStatus = false;
         P035Protocol protcol;
-        private UCRealTimeDataShowView UcRealTimeShow;
-        private UCChartDataShowView UcChartDataShow;
+        private UCRealTimeDataShowView2 UcRealTimeShow;
+        private UCChartDataShowView2 UcChartDataShow;
 
 
 
@@ -259,7 +259,7 @@ namespace WinPadTrainingApp.ViewModel
                 {
                     Values = _conData,
                     GeometrySize = 0,
-                    TooltipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{point.PrimaryValue}" ,
+                    YToolTipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{point.Coordinate.PrimaryValue}" ,
                     LineSmoothness = 0,
                     GeometryStroke = new SolidColorPaint(SKColor.Parse("#FDB62C")) { StrokeThickness = 2 },
                     GeometryFill= new SolidColorPaint(SKColor.Parse("#FDB62C")),
@@ -270,7 +270,7 @@ namespace WinPadTrainingApp.ViewModel
                 {
                     Values = _eccData,
                     GeometrySize = 0,
-                    TooltipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{point.PrimaryValue}" ,
+                    YToolTipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{point.Coordinate.PrimaryValue}" ,
                     LineSmoothness = 0,
                     GeometryStroke = new SolidColorPaint(SKColor.Parse("#FB7D44")) { StrokeThickness = 2 },
                     GeometryFill= new SolidColorPaint(SKColor.Parse("#FB7D44")),
@@ -542,7 +542,7 @@ namespace WinPadTrainingApp.ViewModel
             LineSeries<ObservablePoint> lineSeries = new LineSeries<ObservablePoint>()
             {
                 GeometrySize = 0,
-                TooltipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{Math.Round(point.PrimaryValue, 2)}",
+                YToolTipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{Math.Round(point.Coordinate.PrimaryValue, 2)}",
                 Values = values,
                 LineSmoothness = 0,
                 GeometryStroke = new SolidColorPaint(SKColor.Parse(colorCode)) { StrokeThickness = 2 },
@@ -559,7 +559,7 @@ namespace WinPadTrainingApp.ViewModel
             LineSeries<ObservablePoint> lineSeries = new LineSeries<ObservablePoint>()
             {
                 GeometrySize = 2,
-                TooltipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{Math.Round(point.PrimaryValue, 1)}",
+                YToolTipLabelFormatter = point => $"{Application.Current.Resources["ChartProcessValue"]}:{Math.Round(point.Coordinate.PrimaryValue, 1)}",
                 Values = values,
                 LineSmoothness = 0,
                 GeometryStroke = new SolidColorPaint(SKColor.Parse(colorCode)) { StrokeThickness = 2 },

@@ -323,7 +323,7 @@ namespace WinPadTrainingApp.ViewModel
                     Values = _conData,
                     GeometrySize = 0,
                     LineSmoothness=0,
-                    TooltipLabelFormatter = (point) => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"] ,point.PrimaryValue),
+                    YToolTipLabelFormatter = (point) => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"] ,point.Coordinate.PrimaryValue),
                     Stroke = new SolidColorPaint(SKColor.Parse("#FDB62C"), 4),
                     Fill = null,
                      GeometryStroke = new SolidColorPaint(SKColor.Parse("#FDB62C")){ StrokeThickness = 2},
@@ -334,7 +334,7 @@ namespace WinPadTrainingApp.ViewModel
                     Values = _eccData,
                     GeometrySize = 0,
                     LineSmoothness=0,
-                    TooltipLabelFormatter = (point) => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"] ,point.PrimaryValue),
+                    YToolTipLabelFormatter = (point) => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"] ,point.Coordinate.PrimaryValue),
                     Stroke = new SolidColorPaint(SKColor.Parse("#FB7D44"), 4),
                      Fill = null,
                      GeometryFill=new SolidColorPaint(SKColor.Parse("#FB7D44")),
@@ -638,7 +638,7 @@ namespace WinPadTrainingApp.ViewModel
             return new LineSeries<ObservablePoint>
             {
                 GeometrySize = 0,
-                TooltipLabelFormatter = (point) => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.PrimaryValue, 2)),
+                YToolTipLabelFormatter = (point) => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.Coordinate.PrimaryValue, 2)),
                 Values = values,
                 LineSmoothness = 0,
                 GeometryStroke = new SolidColorPaint(SKColor.Parse(colorStr))
@@ -661,7 +661,7 @@ namespace WinPadTrainingApp.ViewModel
             return new LineSeries<ObservablePoint>
             {
                 GeometrySize = 2,
-                TooltipLabelFormatter = (point) => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.PrimaryValue, 1)),
+                YToolTipLabelFormatter = (point) => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.Coordinate.PrimaryValue, 1)),
                 Values = values,
                 LineSmoothness = 0,
                 GeometryStroke = new SolidColorPaint(SKColor.Parse(colorStr))

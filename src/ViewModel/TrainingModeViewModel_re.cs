@@ -19,7 +19,6 @@ using LiveChartsCore.SkiaSharpView.Drawing.Geometries;
 using LiveChartsCore.SkiaSharpView.Painting;
 using LiveChartsCore.SkiaSharpView.VisualElements;
 using SkiaSharp;
-using SkiaSharp.Views.WPF;
 using LiveChartsCore.SkiaSharpView.WPF;
 using GalaSoft.MvvmLight.Command;
 
@@ -91,7 +90,7 @@ namespace WinPadTrainingApp.ViewModel
         private List<RealTimeData> tempRtData = new List<RealTimeData>();
 
         #region 历史数据区代码
-        private BarChartSelectItem combboxItem = new BarChartSelectItem();
+        private BarChartSelectItem combboxItem = new BarChartSelectItem(BarChartType.HistogramPeakPower);
 
         /// <summary>
         /// 历史数据展示选中数据
@@ -130,7 +129,7 @@ namespace WinPadTrainingApp.ViewModel
             }
         }
 
-        private ChartViewVeItem chartViewVeItemSelected = new ChartViewVeItem();
+        private ChartViewVeItem chartViewVeItemSelected = new ChartViewVeItem(ChartViewVeType.ChartPower);
 
         /// <summary>
         /// 历史数据竖向展示选中项
@@ -180,9 +179,9 @@ namespace WinPadTrainingApp.ViewModel
         private bool showAllStatus = false;
         private P035Protocol protcol = P035Protocol.Instance;
 
-        private WinPadTrainingApp.View.UCRealTimeDataShowView UcRealTimeShow = null;
-        private WinPadTrainingApp.View.UCChartDataShowView UcChartDataShow = null;
-        private ChartViewHoItem chartViewHoItemSelected = new ChartViewHoItem();
+        private WinPadTrainingApp.View.UCRealTimeDataShowView2 UcRealTimeShow = null;
+        private WinPadTrainingApp.View.UCChartDataShowView2 UcChartDataShow = null;
+        private ChartViewHoItem chartViewHoItemSelected = new ChartViewHoItem(ChartViewHoType.ChartTime);
 
         /// <summary>
         /// 历史数据横向展示选中项
@@ -371,7 +370,7 @@ namespace WinPadTrainingApp.ViewModel
                 {
                     Values = _conData,
                     GeometrySize = 0,
-                    TooltipLabelFormatter = point => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"],point.PrimaryValue),
+                    YToolTipLabelFormatter = point => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"],point.Coordinate.PrimaryValue),
                     LineSmoothness = 0,
                     GeometryStroke = new SolidColorPaint(SKColor.Parse("#FDB62C"))
                     {
@@ -384,7 +383,7 @@ namespace WinPadTrainingApp.ViewModel
             new LineSeries<ObservablePoint>
                 {
                     Values = _eccData,
-                    TooltipLabelFormatter = point => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"],point.PrimaryValue),
+                    YToolTipLabelFormatter = point => string.Format("{0}:{1}",Application.Current.Resources["ChartProcessValue"],point.Coordinate.PrimaryValue),
                     GeometrySize = 0,
                     LineSmoothness = 0,
                     GeometryStroke = new SolidColorPaint(SKColor.Parse("#FB7D44"))
@@ -680,7 +679,7 @@ namespace WinPadTrainingApp.ViewModel
             return new LineSeries<ObservablePoint>()
             {
                 GeometrySize = 0,
-                TooltipLabelFormatter = point => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.PrimaryValue, 2)),
+                YToolTipLabelFormatter = point => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.Coordinate.PrimaryValue, 2)),
                 Values = values,
                 LineSmoothness = 0,
                 GeometryStroke = new SolidColorPaint() { Color = SKColor.Parse(color), StrokeThickness = 2 },
@@ -703,7 +702,7 @@ namespace WinPadTrainingApp.ViewModel
             return new LineSeries<ObservablePoint>()
             {
                 GeometrySize = 2,
-                TooltipLabelFormatter = point => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.PrimaryValue, 1)),
+                YToolTipLabelFormatter = point => string.Format("{0}:{1}", Application.Current.Resources["ChartProcessValue"], Math.Round(point.Coordinate.PrimaryValue, 1)),
                 Values = values,
 
                 LineSmoothness = 0,

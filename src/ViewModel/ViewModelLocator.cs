@@ -10,7 +10,7 @@ namespace WinPadTrainingApp.ViewModel
         {
             // The provider must be set before any property getter reads ServiceLocator.Current, or
             // there is no container to resolve from.
-            Microsoft.Practices.ServiceLocation.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
+            CommonServiceLocator.ServiceLocator.SetLocatorProvider(() => GalaSoft.MvvmLight.Ioc.SimpleIoc.Default);
             {
                 // Registration only records the type. SimpleIoc builds each model on its first
                 // GetInstance and returns that same instance afterwards, so
@@ -29,35 +29,35 @@ namespace WinPadTrainingApp.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<TrainingModeViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<TrainingModeViewModel>();
             }
         }
         public TrainingModeViewModel2 TrainingMode2
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<TrainingModeViewModel2>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<TrainingModeViewModel2>();
             }
         }
         public RealtimemePanelViewModel RealTimePanel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<RealtimemePanelViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<RealtimemePanelViewModel>();
             }
         }
         public HistoryViewModel History
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<HistoryViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<HistoryViewModel>();
             }
         }
         public TrainingPlanViewModel TrainingPlans
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<TrainingPlanViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<TrainingPlanViewModel>();
             }
         }
 
@@ -65,7 +65,7 @@ namespace WinPadTrainingApp.ViewModel
         {
             get
             {
-                return Microsoft.Practices.ServiceLocation.ServiceLocator.Current.GetInstance<LangChangeViewModel>();
+                return CommonServiceLocator.ServiceLocator.Current.GetInstance<LangChangeViewModel>();
             }
         }
 
