@@ -15,10 +15,8 @@ namespace WinPadTrainingApp
     public class TrainingController
     {
         //生产
-        private const string RemoteHostName = "192.168.11.11";
-        private const int RemotePort = 1217;
 
-        private const string HttpUrl = "http://api.fitness-cloud.example/api/fitness";
+        private static string HttpUrl => Properties.Settings.Default.ApiUrl;
 
 
         #region private filed
@@ -185,10 +183,6 @@ namespace WinPadTrainingApp
             // threads have stopped. Exit must follow Start, because the thread fields are null
             // before it.
             _start = false;
-            HttpMessageThread.Abort();
-            DataExchangeThread.Abort();
-            InternetCheckThread.Abort();
-            RealTimeDataProcessThread.Abort();
             HttpMessageThread.Join();
             DataExchangeThread.Join();
             InternetCheckThread.Join();
@@ -207,7 +201,7 @@ namespace WinPadTrainingApp
                 // throws InvalidOperationException and false is returned. A connect error inside
                 // that second arrives as AggregateException and goes to the exchange loop's
                 // handler.
-                _tcpClient.ConnectAsync(RemoteHostName, RemotePort).Wait(1000);
+                _tcpClient.ConnectAsync(Properties.Settings.Default.PlcHost, Properties.Settings.Default.PlcPort).Wait(1000);
                 // The protocol reads and writes through this stream, so it must be replaced after
                 // every reconnect.
                 Protocol.Stream = _tcpClient.GetStream();//必须
@@ -263,7 +257,7 @@ namespace WinPadTrainingApp
                 {
                     try
                     { 
-                        bool needCheck = Walkthrough.InternetCheck.PingIpOrDomainName("www.fitness-cloud.example");
+                        bool needCheck = Walkthrough.InternetCheck.PingIpOrDomainName(Properties.Settings.Default.PingHost);
                         if (currentStatus != needCheck)
                         {
                             intervalSeconds = 0;

@@ -175,7 +175,7 @@ namespace WinPadTrainingApp.Model
             ElasticityValue = data.elasticRatio.HasValue ? data.elasticRatio.ToString() : "-";
             resistanceValue = data.resistanceRatio.HasValue ? data.resistanceRatio.ToString() : "-";
             DeviceInfoMode sysSettings = UserSettingsDataModel.Instance.DeviceInfo;
-            GetHistorySummaryDataType historyModel = await HttpAction.HttpGetHistorySummaryOnLine(sysSettings, data, "http://api.fitness-cloud.example/api/fitness");
+            GetHistorySummaryDataType historyModel = await HttpAction.HttpGetHistorySummaryOnLine(sysSettings, data, Properties.Settings.Default.ApiUrl);
             // Progress text is achieved/target, e.g. MaxValue 12 with Tartget 16 gives "12/16".
             ProgressbarValueStr = historyModel.HistorySummary.Count.MaxValue.ToString() + "/" + historyModel.HistorySummary.Count.Tartget.ToString();
             // The ratio is rounded to two places before scaling: 12/16 = 0.75 gives 75, and 1/3

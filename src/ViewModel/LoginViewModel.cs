@@ -226,7 +226,7 @@ namespace WinPadTrainingApp.ViewModel
                 if (ScanId > 0)
                 {
                     getScanIdDataType.ScanId = this.ScanId;
-                    GetLoginResultDataType retData = await HttpAction.HttpGetLoginResult(getScanIdDataType, "http://api.training-service.example/api/fitness");
+                    GetLoginResultDataType retData = await HttpAction.HttpGetLoginResult(getScanIdDataType, Properties.Settings.Default.ApiUrl);
                     loginResult = retData.Result;
                     // Device info and settings are replaced by the server reply on every poll,
                     // even when the login result is false.
@@ -266,7 +266,7 @@ namespace WinPadTrainingApp.ViewModel
             if (isFisrtOpen == true) { return CreateQrCode(Qr_Info); }//如果是第一次初始化，则直接使用默认的状态码
 
             GetScanIdDataType data = new GetScanIdDataType();
-            GetScanIdDataType ret = await HttpAction.HttpGetScanId(data, "http://api.training-service.example/api/fitness");
+            GetScanIdDataType ret = await HttpAction.HttpGetScanId(data, Properties.Settings.Default.ApiUrl);
             // On failure or a non-positive id, the previous ScanId, expiry and payload are kept,
             // and the QR is rebuilt from them.
             if (ret.Result == true && ret.ScanId > 0)

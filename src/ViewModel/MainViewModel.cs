@@ -880,7 +880,7 @@ namespace WinPadTrainingApp.ViewModel
                  // history is read under the current, non-positive ID.
                  if (UserData.DeviceInfo.LoginUserID > 0)
                  {
-                     historyModelData = await HttpAction.HttpGetHistoryOnLine(UserData.DeviceInfo, "https://api.vendor.example/api/fitness");
+                     historyModelData = await HttpAction.HttpGetHistoryOnLine(UserData.DeviceInfo, Settings.Default.ApiUrl);
                  }
                  else
                  {
@@ -906,7 +906,7 @@ namespace WinPadTrainingApp.ViewModel
 
             if (UserData.DeviceInfo.LoginUserID > 0)
             {
-                GetTrainPlanGroupDataType getPlanGroupData = await HttpAction.HttpGetTrainPlanGroupOnLine(UserData.DeviceInfo, "https://api.vendor.example/api/fitness");
+                GetTrainPlanGroupDataType getPlanGroupData = await HttpAction.HttpGetTrainPlanGroupOnLine(UserData.DeviceInfo, Settings.Default.ApiUrl);
                 int index = 0;
                 // With no groups, the collections keep whatever the view model starts with.
                 if (getPlanGroupData.PlanGroups.Count > 0)
@@ -916,7 +916,7 @@ namespace WinPadTrainingApp.ViewModel
                     foreach (var item in getPlanGroupData.PlanGroups) { if (index == 0) item.Selected = true; index++; item.GroupIndex = index; }
                     dataContent.PlanSummaryDatas = getPlanGroupData.PlanGroups;
                     // Items are loaded only for the first group, matching the selection above.
-                    GetTrainPlanItemsDataType getPlanItemsData = await HttpAction.HttpGetTrainPlanItemsOnLine(UserData.DeviceInfo, getPlanGroupData.PlanGroups[0], "https://api.vendor.example/api/fitness");
+                    GetTrainPlanItemsDataType getPlanItemsData = await HttpAction.HttpGetTrainPlanItemsOnLine(UserData.DeviceInfo, getPlanGroupData.PlanGroups[0], Settings.Default.ApiUrl);
                     dataContent.PlanItemsDatas = getPlanItemsData.PlanItems;
                 }
                 planPage.DataContext = dataContent;
@@ -1364,7 +1364,7 @@ namespace WinPadTrainingApp.ViewModel
             if (UserData.DeviceInfo.LoginUserID > 0)
             {
                 settingData.DeviceInfo = UserData.DeviceInfo;
-                SystemSettingDataType retSettingData = await HttpAction.HttpGetSystemDetail(settingData, "https://api.vendor.example/api/fitness");
+                SystemSettingDataType retSettingData = await HttpAction.HttpGetSystemDetail(settingData, Settings.Default.ApiUrl);
                 ToolClass.printDebugMessage(string.Format("UpdateSystemSettigFromHttp {0}:{1}", retSettingData.Result, retSettingData.SystemSettingsModel.ToString()));
                 UserData.DeviceInfo = retSettingData.DeviceInfo;
                 UserData.Settings = retSettingData.SystemSettingsModel;
@@ -1385,7 +1385,7 @@ namespace WinPadTrainingApp.ViewModel
                     setData.DeviceInfo = UserData.DeviceInfo;
                     setData.SystemSettingsModel = UserData.Settings;
 
-                    SystemSettingDataType SystemSettingDataType = await HttpAction.HttpSetSystemDetail(setData, "https://api.vendor.example/api/fitness");
+                    SystemSettingDataType SystemSettingDataType = await HttpAction.HttpSetSystemDetail(setData, Settings.Default.ApiUrl);
                     UserContent = SavedLastUsedPages.Pop();
                     CurrPage = lastPage;
                     SelectedPageType = lastType;

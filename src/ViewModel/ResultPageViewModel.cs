@@ -91,7 +91,7 @@ namespace WinPadTrainingApp.ViewModel
                     // server and not stored locally.
                     if (UserData.DeviceInfo.PlanID > 0)
                     {
-                        HttpAction.HttpTrainingPlanClose(UserData.DeviceInfo, summaryData, "http://api.fitness.example/api/fitness");
+                        HttpAction.HttpTrainingPlanClose(UserData.DeviceInfo, summaryData, Properties.Settings.Default.ApiUrl);
                         // Notifies Boolean recipients registered under the "RefrushTrainingPlan"
                         // token after the plan is closed.
                         Messenger.Default.Send<Boolean>(true, "RefrushTrainingPlan");
@@ -111,7 +111,7 @@ namespace WinPadTrainingApp.ViewModel
 
                     if (UserData.DeviceInfo.PlanID > 0)
                     {
-                        HttpAction.HttpTrainingPlanClose(UserData.DeviceInfo, summaryData, "http://api.fitness.example/api/fitness");
+                        HttpAction.HttpTrainingPlanClose(UserData.DeviceInfo, summaryData, Properties.Settings.Default.ApiUrl);
                         Messenger.Default.Send<Boolean>(true, "RefrushTrainingPlan");
                     }
 

@@ -109,7 +109,7 @@ namespace WinPadTrainingApp.ViewModel
                 if (item.GroupIndex == index)
                 {
                     // 获取该组目标明细
-                    var res = (await HttpAction.HttpGetTrainPlanItemsOnLine(UserSettingsDataModel.Instance.DeviceInfo, item, "http://api.fitness-service.example/api/fitness"));
+                    var res = (await HttpAction.HttpGetTrainPlanItemsOnLine(UserSettingsDataModel.Instance.DeviceInfo, item, Properties.Settings.Default.ApiUrl));
 
                     // Selection, the item list and currIndex change only after the request
                     // returns.
@@ -180,7 +180,7 @@ namespace WinPadTrainingApp.ViewModel
             // Read the selected GroupID before Clear removes the current groups. The result is -1
             // when nothing is selected.
             var selectedPlanGroupId = GetSelected();
-            var planGroupData = await HttpAction.HttpGetTrainPlanGroupOnLine(UserData.DeviceInfo, "http://api.fitness-service.example/api/fitness");
+            var planGroupData = await HttpAction.HttpGetTrainPlanGroupOnLine(UserData.DeviceInfo, Properties.Settings.Default.ApiUrl);
             PlanSummaryDatas.Clear();
             int index = 0;
             int newIndex = 0;
@@ -200,7 +200,7 @@ namespace WinPadTrainingApp.ViewModel
             }
             if (PlanSummaryDatas.Count > 0)
             {
-                var planItems = await HttpAction.HttpGetTrainPlanItemsOnLine(UserData.DeviceInfo, PlanSummaryDatas[newIndex], "http://api.fitness-service.example/api/fitness");
+                var planItems = await HttpAction.HttpGetTrainPlanItemsOnLine(UserData.DeviceInfo, PlanSummaryDatas[newIndex], Properties.Settings.Default.ApiUrl);
                 PlanItemsDatas.Clear();
                 NotLoginTextShow = false;
                 foreach (var item in planItems.PlanItems)
@@ -258,7 +258,7 @@ namespace WinPadTrainingApp.ViewModel
             // index is the 1-based GroupIndex, hence index-1: GroupIndex 1 is PlanSummaryDatas[0].
             // The refresh that follows keeps the previous selection only if that GroupID is still
             // returned.
-            await HttpAction.HttpDelTrainPlanItemsOnLine(UserData.DeviceInfo, PlanSummaryDatas[index-1], "http://api.fitness-service.example/api/fitness");
+            await HttpAction.HttpDelTrainPlanItemsOnLine(UserData.DeviceInfo, PlanSummaryDatas[index-1], Properties.Settings.Default.ApiUrl);
             // 删除后刷新
             ExcutRefrushGroupCmd();
         }
