@@ -15,8 +15,6 @@ namespace WinPadTrainingApp
     public class TrainingController
     {
         //生产
-        private const string RemoteHostName = "192.168.11.11";
-        private const int RemotePort = 1217;
 
         private const string HttpUrl = "http://api.fitness-cloud.example/api/fitness";
 
@@ -207,7 +205,7 @@ namespace WinPadTrainingApp
                 // throws InvalidOperationException and false is returned. A connect error inside
                 // that second arrives as AggregateException and goes to the exchange loop's
                 // handler.
-                _tcpClient.ConnectAsync(RemoteHostName, RemotePort).Wait(1000);
+                _tcpClient.ConnectAsync(Properties.Settings.Default.PlcHost, Properties.Settings.Default.PlcPort).Wait(1000);
                 // The protocol reads and writes through this stream, so it must be replaced after
                 // every reconnect.
                 Protocol.Stream = _tcpClient.GetStream();//必须
@@ -335,6 +333,8 @@ namespace WinPadTrainingApp
                     {
                         string msg = timediff > 6000 ? "超时未收到PLC数据" : "PLC断开连接";
                         UserData.DeviceOnLine = false;//直接改UI可能出现线程不安全
+                        // A blank frame carries no fault bits, so the alarm is the disconnect alone.
+                        UpdateAlarmInfo(new RecvFromPlcRealTimeData());
                         lasttimeSendMessage = DateTime.Now;
                         DisconnectPlc();
                         // On failure, retry after 1 s on the next pass.
