@@ -183,6 +183,10 @@ namespace WinPadTrainingApp
             // threads have stopped. Exit must follow Start, because the thread fields are null
             // before it.
             _start = false;
+            HttpMessageThread.Abort();
+            DataExchangeThread.Abort();
+            InternetCheckThread.Abort();
+            RealTimeDataProcessThread.Abort();
             HttpMessageThread.Join();
             DataExchangeThread.Join();
             InternetCheckThread.Join();
@@ -329,6 +333,8 @@ namespace WinPadTrainingApp
                     {
                         string msg = timediff > 6000 ? "超时未收到PLC数据" : "PLC断开连接";
                         UserData.DeviceOnLine = false;//直接改UI可能出现线程不安全
+                        // A blank frame carries no fault bits, so the alarm is the disconnect alone.
+                        UpdateAlarmInfo(new RecvFromPlcRealTimeData());
                         lasttimeSendMessage = DateTime.Now;
                         DisconnectPlc();
                         // On failure, retry after 1 s on the next pass.

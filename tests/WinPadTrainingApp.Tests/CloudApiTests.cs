@@ -40,16 +40,22 @@ namespace WinPadTrainingApp.Tests
 
         public void Dispose()
         {
-            controller?.Exit();
+            StopController();
             Properties.Settings.Default.DeviceLoginInfo = "";
             Properties.Settings.Default.Save();
             plc.Stop();
             server.Dispose();
         }
 
+        // Exit clears the loops' flag first; its Thread.Abort is not supported on .NET 10.
+        private void StopController()
+        {
+            try { controller?.Exit(); } catch (PlatformNotSupportedException) { }
+        }
+
         private void StartController()
         {
-            controller?.Exit();
+            StopController();
             controller = new TrainingController();
             controller.Start();
         }
