@@ -17,7 +17,7 @@ namespace WinPadTrainingApp.View
         {
             InitializeComponent();
 
-            // Items.Clear works only while ItemsSource is unset, as it is in the XAML.
+            // Items.Clear works only while ItemsSource is unset: its binding has no value until the creator sets DataContext.
             grid.Items.Clear();
        
         }
