@@ -11,7 +11,8 @@ namespace WinPadTrainingApp.View
     public partial class UCTrainingModeView2 : UserControl
     {
         /// <summary>
-        /// Holds only the four corner adjust panels, with no chart or drag handling.
+        /// The live page: corner panels, real-time or curve view, bar chart and training buttons.
+        /// Its DataContext is a TrainingModeViewModel2 set by MainViewModel.SetTrainingParams.
         /// </summary>
         public UCTrainingModeView2()
         {

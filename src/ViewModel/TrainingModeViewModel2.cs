@@ -52,6 +52,40 @@ namespace WinPadTrainingApp.ViewModel
         private UCChartDataShowView2 UcChartDataShow;
         private UCBarChartShowView2 UcBarChartDataShow;
 
+        /// <summary>
+        /// Created by MainViewModel.SetTrainingParams once the mode defaults are in UserData. The
+        /// selections are set through their fields, because their setters redraw from the chart
+        /// that ChartViewInit builds, and ChartViewInit reads the selections.
+        /// </summary>
+        public TrainingModeViewModel2()
+        {
+            UserData = UserSettingsDataModel.Instance;
+            protcol = P035Protocol.Instance;
+            CurrenRtDataList = new List<RealTimeData>();
+            CombboxList = Enum.GetValues(typeof(BarChartType)).Cast<BarChartType>().Select(t => new BarChartSelectItem(t)).ToList();
+            ChartViewVeItemList = Enum.GetValues(typeof(ChartViewVeType)).Cast<ChartViewVeType>().Select(t => new ChartViewVeItem(t)).ToList();
+            ChartViewHoItemList = Enum.GetValues(typeof(ChartViewHoType)).Cast<ChartViewHoType>().Select(t => new ChartViewHoItem(t)).ToList();
+            combboxItem = CombboxList.First(o => o.Type == BarChartType.HistogramPeakPower);
+            chartViewVeItemSelected = ChartViewVeItemList.First(o => o.Type == ChartViewVeType.ChartPower);
+            chartViewHoItemSelected = ChartViewHoItemList.First(o => o.Type == ChartViewHoType.ChartTime);
+            ChartViewInit();
+            BarChartInit();
+
+            UcRealTimeShow = new UCRealTimeDataShowView2();
+            UcRealTimeShow.InitView(UserData.Settings.PowerUnit);
+            UcChartDataShow = new UCChartDataShowView2();
+            UcBarChartDataShow = new UCBarChartShowView2();
+            UserContentRealTime = UcRealTimeShow;
+            UserContentChartView = UcChartDataShow;
+            UserContentBarChartView = UcBarChartDataShow;
+            RealTimeShow = true;
+
+            Messenger.Default.Register<RealTimeData>(this, "Messenge_ChartRealTimeData", RealTimeDataChange);
+            Messenger.Default.Register<bool>(this, "Messenge_RisingSigle", RisingSigle);
+            Messenger.Default.Register<bool>(this, "OnePullEnd", OnePullEnd);
+            Messenger.Default.Register<BarChartData>(this, "Messenge_BarChartUpdate", BarChartDataUpdate);
+        }
+
         private UserSettingsDataModel userData;
         public UserSettingsDataModel UserData
         {
@@ -77,7 +111,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 userContentRealTime = value;
-                this.RaisePropertyChanged(() => userContentRealTime);
+                this.RaisePropertyChanged(() => UserContentRealTime);
             }
         }
         public System.Windows.Controls.UserControl UserContentChartView
@@ -89,7 +123,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 userContentChartView = value;
-                this.RaisePropertyChanged(() => userContentChartView);
+                this.RaisePropertyChanged(() => UserContentChartView);
             }
         }
         public System.Windows.Controls.UserControl UserContentBarChartView
@@ -101,7 +135,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 userContentBarChartView = value;
-                this.RaisePropertyChanged(() => userContentBarChartView);
+                this.RaisePropertyChanged(() => UserContentBarChartView);
             }
         }
         private bool realTimeShow;
@@ -1288,8 +1322,8 @@ namespace WinPadTrainingApp.ViewModel
         #region cStadd
 
         private readonly Random _random = new Random();
-        private readonly ObservableCollection<ObservablePoint> _observableValuesCon;
-        private readonly ObservableCollection<ObservablePoint> _observableValuesEcc;
+        private readonly ObservableCollection<ObservablePoint> _observableValuesCon = new ObservableCollection<ObservablePoint>();
+        private readonly ObservableCollection<ObservablePoint> _observableValuesEcc = new ObservableCollection<ObservablePoint>();
         private readonly ObservableCollection<string> _XAxis;
         private Axis _xAxis;
         private Axis _yAxis;

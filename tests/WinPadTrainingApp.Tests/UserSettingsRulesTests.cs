@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GalaSoft.MvvmLight.Messaging;
 using WinPadTrainingApp.Model;
 using Xunit;
 
@@ -74,6 +75,15 @@ namespace WinPadTrainingApp.Tests
             // Asking for the unit already in use changes nothing.
             data.PowerUnitChange(true);
             Assert.Equal(22.0, data.powerIn);
+        }
+
+        [Fact]
+        public void UnitButtonMessageConvertsTheCornerValues()
+        {
+            // The panel's kg/lb button sets Settings.PowerUnit, whose setter sends this message.
+            Messenger.Default.Send(false, "Messenge_PowerUnitChange");
+            Assert.Equal("22.0", data.TopLeftValue);
+            Assert.Equal(22.0, data.powerOut);
         }
     }
 }
