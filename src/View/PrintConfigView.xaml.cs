@@ -9,5 +9,13 @@ namespace WinPadTrainingApp.View
         {
             InitializeComponent();
         }
+
+        // Prints the panel as shown: the chosen bar type and its bars.
+        private void BtnPrint_Click(object sender, RoutedEventArgs e)
+        {
+            PrintDialog printDialog = new PrintDialog();
+            if (printDialog.ShowDialog() == true)
+                printDialog.PrintVisual(printPanel, Title);
+        }
     }
 }

@@ -1306,7 +1306,7 @@ namespace WinPadTrainingApp.ViewModel
                     // Starts the check, then subscribes. Removing the handler first keeps a single
                     // subscription across repeated clicks. With CheckForUpdateEvent handled,
                     // AutoUpdater.NET leaves it to the handler to show any UI.
-                    AutoUpdater.Start("https://files.vendor.example/WinPadApp/F080_Basic/update.xml");
+                    AutoUpdater.Start(Properties.Settings.Default.UpdateUrl);
 
                     AutoUpdater.CheckForUpdateEvent -= AutoUpdater_CheckForUpdateEvent;
                     AutoUpdater.CheckForUpdateEvent += AutoUpdater_CheckForUpdateEvent;
@@ -1344,8 +1344,8 @@ namespace WinPadTrainingApp.ViewModel
                     //获取设置参数
                     UpdateSystemSettingFromHttp();
                     // The fetch is not awaited, so the settings view opens at once.
-                    // UserData.Settings is replaced when the response arrives, after the view is
-                    // shown.
+                    // UserData.Settings is replaced when a successful response arrives, after the
+                    // view is shown.
                     UCSystemSettingView uCSystemSettingView = new UCSystemSettingView();
                     uCSystemSettingView.DataContext = this;
 
@@ -1358,14 +1358,15 @@ namespace WinPadTrainingApp.ViewModel
         private async void UpdateSystemSettingFromHttp()
         {
             SystemSettingDataType settingData = new SystemSettingDataType();
-            // Only runs for logged-in users. Replaces DeviceInfo, Settings and HttpApiSettings
-            // with the objects from the response, so anything holding the old objects keeps their
-            // old values.
+            // Only runs for logged-in users. A successful reply replaces DeviceInfo, Settings and
+            // HttpApiSettings with the objects from the response, so anything holding the old
+            // objects keeps their old values; a failed one leaves them as they are.
             if (UserData.DeviceInfo.LoginUserID > 0)
             {
                 settingData.DeviceInfo = UserData.DeviceInfo;
                 SystemSettingDataType retSettingData = await HttpAction.HttpGetSystemDetail(settingData, "https://api.vendor.example/api/fitness");
                 ToolClass.printDebugMessage(string.Format("UpdateSystemSettigFromHttp {0}:{1}", retSettingData.Result, retSettingData.SystemSettingsModel.ToString()));
+                if (!retSettingData.Result) return;
                 UserData.DeviceInfo = retSettingData.DeviceInfo;
                 UserData.Settings = retSettingData.SystemSettingsModel;
                 UserData.HttpApiSettings = retSettingData.SettingApiData;

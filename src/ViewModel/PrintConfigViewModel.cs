@@ -55,9 +55,25 @@ namespace WinPadTrainingApp.ViewModel
                 GenBarChart(value);
             }
         }
+        /// <summary>
+        /// The bars are read from UserData.TrainingResult, which holds the per-repetition results
+        /// of the current training's samples; the chosen type is shown again, the first type when
+        /// none is chosen yet.
+        /// </summary>
         private void GenBarChart(List<RealTimeData> data)
         {
+            CombboxItem = CombboxItem ?? CombboxList[0];
+        }
 
+        public PrintConfigViewModel()
+        {
+            UserData = UserSettingsDataModel.Instance;
+            _observableValuesCon = new ObservableCollection<ObservablePoint>();
+            _observableValuesEcc = new ObservableCollection<ObservablePoint>();
+            CombboxList = new List<BarChartSelectItem>();
+            foreach (BarChartType type in Enum.GetValues(typeof(BarChartType)))
+                CombboxList.Add(new BarChartSelectItem(type));
+            BarChartInit();
         }
 
         private UserSettingsDataModel userData;

@@ -90,6 +90,29 @@ namespace WinPadTrainingApp.Tests
         }
 
         [Fact]
+        public void SettingsChangesReachTheController()
+        {
+            var settings = new SystemSettingsModel();
+            settings.SysMode = false;
+            settings.AutoCalibrate = true;
+            settings.EccStartPoint = 1500;
+            settings.InertiaLevel = 5;
+            protocol.WriteData(out SendToPlcRealTimeData sent);
+            int[] w = ReadCommandFrame();
+            Assert.Equal(8 | 16, w[1] & (4 | 8 | 16));
+            Assert.Equal(new[] { 1500, 5 }, new[] { w[9], w[11] });
+
+            // Inertia off sends level 0; turning it on again resends the kept level.
+            settings.Inertia = false;
+            protocol.WriteData(out sent);
+            w = ReadCommandFrame();
+            Assert.Equal(new[] { 0, 0 }, new[] { w[1] & 8, w[11] });
+            settings.Inertia = true;
+            protocol.WriteData(out sent);
+            Assert.Equal(5, ReadCommandFrame()[11]);
+        }
+
+        [Fact]
         public void ControllerFrameBecomesRealTimeData()
         {
             int[] words = new int[19];
