@@ -467,7 +467,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 bindingTopTitle = value;
-                RaisePropertyChanged(BindingTopTitle);
+                RaisePropertyChanged(() => BindingTopTitle);
             }
         }
 
@@ -550,6 +550,8 @@ namespace WinPadTrainingApp.ViewModel
             // Passing the name back through CurrentUser rereads the visitor text from the
             // resources of the new language.
             CurrentUser = newName;
+            // The title's text comes from the resources too.
+            RaisePropertyChanged(() => SelectedPageType);
         }
 
         private void LoginSuccess(UserSettingsDataModel userData)
