@@ -626,7 +626,7 @@ namespace WinPadTrainingApp.ViewModel
                         CurrPage = FormPageActive.TrainingPlan;
                         // The plan page refresh is requested only when data was recorded.
                         if (userData.TrainingResult.RealTimeDatas.Count > 0)
-                            Messenger.Default.Send<bool>(true, "PlanViewUpDate");
+                            Messenger.Default.Send<bool>(true, "RefrushTrainingPlan");
                     }
                     else
                     {
