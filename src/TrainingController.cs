@@ -166,9 +166,6 @@ namespace WinPadTrainingApp
                     loginInfo = JsonConvert.DeserializeObject<HttpDeviceLoginInfo>(loginResult.LoginInfo);
                     UserData.DeviceInfo.DeviceId = loginInfo.data.deviceId;
                     UserData.DeviceInfo.Cert_Device = loginInfo.data.token;
-                    // The relogin gate is then measured against the server's expiry time, not the
-                    // moment of login.
-                    realTimeLogin = DateTime.Parse(loginInfo.data.expiresTime);
                     // The whole response is saved so InitDevicLogin can restore ID and token on
                     // the next start.
                     Properties.Settings.Default.DeviceLoginInfo = loginResult.LoginInfo;
