@@ -111,6 +111,10 @@ namespace WinPadTrainingApp.ViewModel
             Messenger.Default.Register<string>(this, "LangChangeUpdateUserName", param =>
             DoLangChange(param)
             );
+            // The title's text comes from the language resources, on either window.
+            Messenger.Default.Register<string>(this, "DoLangChange", param =>
+            RaisePropertyChanged(() => SelectedPageType)
+            );
             Messenger.Default.Register<string>(this, "Messenge_AppClose", param =>
             AppClose(param)
             );
@@ -550,8 +554,6 @@ namespace WinPadTrainingApp.ViewModel
             // Passing the name back through CurrentUser rereads the visitor text from the
             // resources of the new language.
             CurrentUser = newName;
-            // The title's text comes from the resources too.
-            RaisePropertyChanged(() => SelectedPageType);
         }
 
         private void LoginSuccess(UserSettingsDataModel userData)
