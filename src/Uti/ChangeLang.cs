@@ -11,6 +11,7 @@ namespace WinPadTrainingApp.Uti
     public static class ChangeLang
     {
         private static ResourceDictionary current;
+        private static string currentLang;
 
         public static void UseSavedLang()
         {
@@ -33,8 +34,13 @@ namespace WinPadTrainingApp.Uti
             Messenger.Default.Send<string>(lang, "DoLangChange");
         }
 
+        /// <summary>
+        /// Loads the language unless it is already the one loaded (every GoldIcon asks again).
+        /// </summary>
         private static void Load(string lang)
         {
+            if (current != null && lang == currentLang)
+                return;
             ResourceDictionary dictionary = new ResourceDictionary
             {
                 Source = new Uri("pack://application:,,,/WinPadTrainingApp;component/Lang/" + lang + ".xaml")
@@ -44,6 +50,7 @@ namespace WinPadTrainingApp.Uti
                 merged.Remove(current);
             merged.Add(dictionary);
             current = dictionary;
+            currentLang = lang;
         }
     }
 }
