@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 
@@ -7,7 +8,9 @@ namespace WinPadTrainingApp.Uti
     /// Closes a dialog from its view model: a window binds DialogCloser.DialogResult TwoWay to the
     /// view model's DialogResult, and a true or false set there becomes the window's DialogResult.
     /// Of several open windows sharing one view model, only the newest one closes. The value is
-    /// then set back to null, so the next dialog on the same view model can close the same way.
+    /// then set back to null through the Dispatcher, once the binding has finished passing it on
+    /// (a write made during that transfer does not reach the view model), so the view model and
+    /// every window bound to it return to null and the next dialog can close the same way.
     /// </summary>
     public static class DialogCloser
     {
@@ -35,7 +38,7 @@ namespace WinPadTrainingApp.Uti
             if (newest != window)
                 return;
             window.DialogResult = (bool?)e.NewValue;
-            SetDialogResult(window, null);
+            window.Dispatcher.BeginInvoke(new Action(() => SetDialogResult(window, null)));
         }
     }
 }
