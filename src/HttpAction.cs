@@ -18,7 +18,7 @@ namespace WinPadTrainingApp
         public static object _object = new object();
         public static bool _NetworkStatus = false;
         private static int MaxTimeOut = 1000;
-        public static async Task<GetScanIdDataType> HttpGetScanId(GetScanIdDataType _data, string commonUrl = null)
+        public static async Task<GetScanIdDataType> HttpGetScanId(GetScanIdDataType _data, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             ToolClass.printDebugMessage("HttpGetScanId");
             GetScanIdDataType data = _data;
@@ -28,7 +28,7 @@ namespace WinPadTrainingApp
                 return data;
             }
 
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/generate/scan/id")
+            var options = new RestClientOptions(commonUrl + "/generate/scan/id")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -76,7 +76,7 @@ namespace WinPadTrainingApp
             return data;
         }
 
-        public static async Task<GetLoginResultDataType> HttpGetLoginResult(GetLoginResultDataType _data, string commonUrl = null)
+        public static async Task<GetLoginResultDataType> HttpGetLoginResult(GetLoginResultDataType _data, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             GetLoginResultDataType data = _data;
             string status = "";
@@ -86,7 +86,7 @@ namespace WinPadTrainingApp
                 ToolClass.printDebugMessage("网络错误");
                 return data;
             }
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/query/login/info")
+            var options = new RestClientOptions(commonUrl + "/query/login/info")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -147,11 +147,11 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<RegisterAndLoginDataType> HttpRegister(string commonUrl = null)
+        public static async Task<RegisterAndLoginDataType> HttpRegister(string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http register");
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/device/register")
+            var options = new RestClientOptions(commonUrl + "/device/register")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -184,7 +184,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static RegisterAndLoginDataType HttpLogin(int deviceId, string commonUrl = null)
+        public static RegisterAndLoginDataType HttpLogin(int deviceId, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http login");
@@ -196,7 +196,7 @@ namespace WinPadTrainingApp
             }
 
 
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/device/login")
+            var options = new RestClientOptions(commonUrl + "/device/login")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -226,7 +226,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<RegisterAndLoginDataType> HttpLoginAsync(int deviceId, string commonUrl = null)
+        public static async Task<RegisterAndLoginDataType> HttpLoginAsync(int deviceId, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http login");
@@ -238,7 +238,7 @@ namespace WinPadTrainingApp
             }
 
 
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/device/login")
+            var options = new RestClientOptions(commonUrl + "/device/login")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -268,7 +268,7 @@ namespace WinPadTrainingApp
         }
 
 
-        public static async Task<bool> HttpSendData(string sendMessage, DeviceInfoMode settings, string commonUrl = null)
+        public static async Task<bool> HttpSendData(string sendMessage, DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             if (_NetworkStatus == false)
             {
@@ -279,7 +279,7 @@ namespace WinPadTrainingApp
             ToolClass.printDebugMessage("训练计划数据上传");
             var request = new RestRequest();
             request.Method = Method.Post;
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/device/data")
+            var options = new RestClientOptions(commonUrl + "/device/data")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -312,7 +312,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static bool HttpTrainingPlanClose(DeviceInfoMode settings, TrainingResultSummaryData trainingResult, string commonUrl = null)
+        public static bool HttpTrainingPlanClose(DeviceInfoMode settings, TrainingResultSummaryData trainingResult, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             if (_NetworkStatus == false)
             {
@@ -326,7 +326,7 @@ namespace WinPadTrainingApp
 
             var request = new RestRequest();
             request.Method = Method.Post;
-            var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/TrainingAction/close")
+            var options = new RestClientOptions(commonUrl + "/TrainingAction/close")
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -348,7 +348,7 @@ namespace WinPadTrainingApp
             return ret;
         }
 
-        public static async Task<SystemSettingDataType> HttpGetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = null)
+        public static async Task<SystemSettingDataType> HttpGetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             SystemSettingDataType settingDataType = _settingDataType;
             if (settingDataType.DeviceInfo.LoginUserID <= 0)
@@ -357,7 +357,7 @@ namespace WinPadTrainingApp
 
             var request = new RestRequest();
             request.Method = Method.Get;
-            var options = new RestClientOptions(string.Format("{0}/sys/setting/detail?userId={1}", commonUrl ?? Properties.Settings.Default.ApiUrl, settingDataType.DeviceInfo.LoginUserID))
+            var options = new RestClientOptions(string.Format("{0}/sys/setting/detail?userId={1}", commonUrl, settingDataType.DeviceInfo.LoginUserID))
             {
                 ThrowOnAnyError = true,
                 MaxTimeout = MaxTimeOut
@@ -411,7 +411,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<SystemSettingDataType> HttpSetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = null)
+        public static async Task<SystemSettingDataType> HttpSetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             SystemSettingDataType settingDataType = _settingDataType;
             try
@@ -433,7 +433,7 @@ namespace WinPadTrainingApp
                 string sendMessage = JsonConvert.SerializeObject(settingDataType.SettingApiData);
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/sys/setting/save")
+                var options = new RestClientOptions(commonUrl + "/sys/setting/save")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut
@@ -460,7 +460,7 @@ namespace WinPadTrainingApp
             }
 
         }
-        public static async Task<GetHistoryModelDataType> HttpGetHistoryOnLine(DeviceInfoMode settings, string commonUrl = null)
+        public static async Task<GetHistoryModelDataType> HttpGetHistoryOnLine(DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             GetHistoryModelDataType historyModel = new GetHistoryModelDataType();
             try
@@ -473,7 +473,7 @@ namespace WinPadTrainingApp
                     string.Format("\"userId\": {0}", settings.LoginUserID) + "}";
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/fitnessPlan/list/limit")
+                var options = new RestClientOptions(commonUrl + "/fitnessPlan/list/limit")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut
@@ -514,7 +514,7 @@ namespace WinPadTrainingApp
                 return historyModel;
             }
         }
-        public static async Task<GetHistorySummaryDataType> HttpGetHistorySummaryOnLine(DeviceInfoMode deviceInfo, HistoryDataItem historyInfo, string commonUrl = null)
+        public static async Task<GetHistorySummaryDataType> HttpGetHistorySummaryOnLine(DeviceInfoMode deviceInfo, HistoryDataItem historyInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             GetHistorySummaryDataType historySummary = new GetHistorySummaryDataType();
             try
@@ -525,7 +525,7 @@ namespace WinPadTrainingApp
                   string.Format("\"userId\": {0}", historyInfo.userId) + "}";
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/recordStatistics/list/limit")
+                var options = new RestClientOptions(commonUrl + "/recordStatistics/list/limit")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut
@@ -605,7 +605,7 @@ namespace WinPadTrainingApp
             item.CountAll = httpItems.allVal.HasValue ? Math.Round((double)httpItems.allVal.Value, 1) : 0;
         }
 
-        public static async Task<GetTrainPlanGroupDataType> HttpGetTrainPlanGroupOnLine(DeviceInfoMode settings, string commonUrl = null)
+        public static async Task<GetTrainPlanGroupDataType> HttpGetTrainPlanGroupOnLine(DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             GetTrainPlanGroupDataType retData = new GetTrainPlanGroupDataType();
             retData.PlanGroups = new System.Collections.ObjectModel.ObservableCollection<PlanGroupListModel>();
@@ -618,7 +618,7 @@ namespace WinPadTrainingApp
                     string.Format("\"userId\": {0}", settings.LoginUserID) + "}";
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/fitnessPlanGroup/list/limit")
+                var options = new RestClientOptions(commonUrl + "/fitnessPlanGroup/list/limit")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut
@@ -658,7 +658,7 @@ namespace WinPadTrainingApp
                 return retData;
             }
         }
-        public static async Task<GetTrainPlanItemsDataType> HttpGetTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = null)
+        public static async Task<GetTrainPlanItemsDataType> HttpGetTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             GetTrainPlanItemsDataType retData = new GetTrainPlanItemsDataType();
             retData.PlanItems = new System.Collections.ObjectModel.ObservableCollection<PlanItemListModel>();
@@ -672,7 +672,7 @@ namespace WinPadTrainingApp
                     string.Format("\"userId\": {0}", settings.LoginUserID) + "}";
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/fitnessPlan/list/limit")
+                var options = new RestClientOptions(commonUrl + "/fitnessPlan/list/limit")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut
@@ -714,7 +714,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<bool> HttpDelTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = null)
+        public static async Task<bool> HttpDelTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
         {
             try
             {
@@ -723,7 +723,7 @@ namespace WinPadTrainingApp
                     string.Format("\"planGroupId\": {0}", planGroupInfo.GroupID) + "}";
                 var request = new RestRequest();
                 request.Method = Method.Post;
-                var options = new RestClientOptions((commonUrl ?? Properties.Settings.Default.ApiUrl) + "/fitnessPlanGroup/delete")
+                var options = new RestClientOptions(commonUrl + "/fitnessPlanGroup/delete")
                 {
                     ThrowOnAnyError = true,
                     MaxTimeout = MaxTimeOut

@@ -16,7 +16,5 @@ namespace AutoUpdaterDotNET
         /// <summary>Version of the running program.</summary>
         public Version InstalledVersion { get; set; }
         public string DownloadURL { get; set; }
-        public string ChangelogURL { get; set; }
-        public bool Mandatory { get; set; }
     }
 }

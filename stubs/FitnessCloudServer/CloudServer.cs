@@ -60,13 +60,13 @@ public sealed class CloudServer : IAsyncDisposable, IDisposable
         Map(g, "POST", "/fitnessPlanGroup/delete", DeleteGroup);
     }
 
-    /// <summary>Starts on 127.0.0.1:port (0 = a free port) with the given seed file (default: seed.json beside the assembly).</summary>
-    public static async Task<CloudServer> StartAsync(int port = 0, string? seedFile = null)
+    /// <summary>Starts on 127.0.0.1:port (0 = a free port), seeded from seed.json beside the assembly.</summary>
+    public static async Task<CloudServer> StartAsync(int port = 0)
     {
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
-        var server = new CloudServer(builder.Build(), CloudState.Load(seedFile ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
+        var server = new CloudServer(builder.Build(), CloudState.Load(Path.Combine(AppContext.BaseDirectory, "seed.json")));
         await server.app.StartAsync();
         var bound = new Uri(server.app.Urls.First());
         server.Port = bound.Port;

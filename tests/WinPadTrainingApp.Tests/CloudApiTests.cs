@@ -25,6 +25,9 @@ namespace WinPadTrainingApp.Tests
         private readonly DeviceInfoMode user = new DeviceInfoMode { LoginUserID = 7 };
         private TrainingController controller;
 
+        // The program passes this setting to every cloud call; the tests do the same.
+        private static string Url => Properties.Settings.Default.ApiUrl;
+
         public CloudApiTests()
         {
             plc.Start();
@@ -73,28 +76,28 @@ namespace WinPadTrainingApp.Tests
         [Fact]
         public async Task QrLoginFillsDeviceInfoAndSettings()
         {
-            GetScanIdDataType scan = await HttpAction.HttpGetScanId(new GetScanIdDataType());
+            GetScanIdDataType scan = await HttpAction.HttpGetScanId(new GetScanIdDataType(), Url);
             Assert.True(scan.Result && scan.Status == "WAIT" && scan.ExpiresTime > DateTime.Now);
             Assert.True(server.ApproveScan(scan.ScanId, 7));
 
-            GetLoginResultDataType login = await HttpAction.HttpGetLoginResult(Poll(scan.ScanId));
+            GetLoginResultDataType login = await HttpAction.HttpGetLoginResult(Poll(scan.ScanId), Url);
             Assert.True(login.Result);
             Assert.Equal((7, "Alice"), (login.DeviceInfo.LoginUserID, login.DeviceInfo.LoginUserName));
             Assert.Equal((50.0, 2000.0), (login.SystemSettings.ConStartPoint, login.SystemSettings.EccStartPoint));
             // The PowerUnit setter that follows needs WPF's Dispatcher, so the remaining settings
             // are not filled off Windows. The token is the user's.
-            Assert.True((await HttpAction.HttpGetTrainPlanGroupOnLine(login.DeviceInfo)).Result);
+            Assert.True((await HttpAction.HttpGetTrainPlanGroupOnLine(login.DeviceInfo, Url)).Result);
         }
 
         [Fact]
         public async Task UnknownOrExpiredScanIdGivesNoLogin()
         {
-            Assert.False((await HttpAction.HttpGetLoginResult(Poll(999))).Result);
+            Assert.False((await HttpAction.HttpGetLoginResult(Poll(999), Url)).Result);
 
-            GetScanIdDataType scan = await HttpAction.HttpGetScanId(new GetScanIdDataType());
+            GetScanIdDataType scan = await HttpAction.HttpGetScanId(new GetScanIdDataType(), Url);
             server.ApproveScan(scan.ScanId, 7);
             server.ExpireScan(scan.ScanId);
-            GetLoginResultDataType expired = await HttpAction.HttpGetLoginResult(Poll(scan.ScanId));
+            GetLoginResultDataType expired = await HttpAction.HttpGetLoginResult(Poll(scan.ScanId), Url);
             Assert.False(expired.Result);
             Assert.Equal(0, expired.DeviceInfo.LoginUserID);
         }
@@ -143,13 +146,13 @@ namespace WinPadTrainingApp.Tests
         [Fact]
         public async Task SettingsAreReadThenSaved()
         {
-            SystemSettingDataType settings = await HttpAction.HttpGetSystemDetail(new SystemSettingDataType { DeviceInfo = user });
+            SystemSettingDataType settings = await HttpAction.HttpGetSystemDetail(new SystemSettingDataType { DeviceInfo = user }, Url);
             Assert.True(settings.Result);
             Assert.Equal((50.0, 2000.0, "true"), (settings.SystemSettingsModel.ConStartPoint, settings.SystemSettingsModel.EccStartPoint, settings.SettingApiData.inertiaCompensationFlag));
 
             settings.SystemSettingsModel.ConStartPoint = 120;
             settings.SystemSettingsModel.SysMode = false;
-            Assert.True((await HttpAction.HttpSetSystemDetail(settings)).Result);
+            Assert.True((await HttpAction.HttpSetSystemDetail(settings, Url)).Result);
             lock (server.State)
             {
                 UserSettings saved = server.State.Users.First(u => u.UserId == 7).Settings;
@@ -160,15 +163,15 @@ namespace WinPadTrainingApp.Tests
         [Fact]
         public async Task PlanGroupsThenItemsThenDeletingAGroup()
         {
-            GetTrainPlanGroupDataType groups = await HttpAction.HttpGetTrainPlanGroupOnLine(user);
+            GetTrainPlanGroupDataType groups = await HttpAction.HttpGetTrainPlanGroupOnLine(user, Url);
             Assert.True(groups.Result);
             Assert.Equal(new[] { "9 Week 1 1/4 25", "10 Week 2 0/2 0" }, groups.PlanGroups.Select(g => $"{g.GroupID} {g.PlanGroupName} {g.GroupFinishProgress} {g.GroupFinishProgressD}"));
             // Each item's TrainingModeNo setter reads Application.Current (WPF), so off Windows
             // only the request is checked, not the list.
-            Assert.True((await HttpAction.HttpGetTrainPlanItemsOnLine(user, groups.PlanGroups[0])).Result);
+            Assert.True((await HttpAction.HttpGetTrainPlanItemsOnLine(user, groups.PlanGroups[0], Url)).Result);
 
-            Assert.True(await HttpAction.HttpDelTrainPlanItemsOnLine(user, groups.PlanGroups[0]));
-            Assert.Equal(new[] { 10 }, (await HttpAction.HttpGetTrainPlanGroupOnLine(user)).PlanGroups.Select(g => g.GroupID));
+            Assert.True(await HttpAction.HttpDelTrainPlanItemsOnLine(user, groups.PlanGroups[0], Url));
+            Assert.Equal(new[] { 10 }, (await HttpAction.HttpGetTrainPlanGroupOnLine(user, Url)).PlanGroups.Select(g => g.GroupID));
         }
 
         [Fact]
@@ -180,12 +183,12 @@ namespace WinPadTrainingApp.Tests
             summary.Count.Tartget = 16;
             summary.Count.FinishedFlag = true;
             summary.Power.MaxValue = 350.2;
-            Assert.True(HttpAction.HttpTrainingPlanClose(user, summary));
+            Assert.True(HttpAction.HttpTrainingPlanClose(user, summary, Url));
 
             // Each history item's TrainingModeNo setter reads Application.Current (WPF), so off
             // Windows the list request is checked, then the statistics request each item makes.
-            Assert.True((await HttpAction.HttpGetHistoryOnLine(user)).Result);
-            GetHistorySummaryDataType stats = await HttpAction.HttpGetHistorySummaryOnLine(user, new HistoryDataItem { planId = 56, userId = 7 });
+            Assert.True((await HttpAction.HttpGetHistoryOnLine(user, Url)).Result);
+            GetHistorySummaryDataType stats = await HttpAction.HttpGetHistorySummaryOnLine(user, new HistoryDataItem { planId = 56, userId = 7 }, Url);
             Assert.True(stats.Result);
             Assert.Equal((16.0, 16, true, 350.2), (stats.HistorySummary.Count.MaxValue, stats.HistorySummary.Count.Tartget, stats.HistorySummary.Count.FinishedFlag, stats.HistorySummary.Power.MaxValue));
         }
@@ -194,7 +197,7 @@ namespace WinPadTrainingApp.Tests
         public async Task WrongTokenIsRefused()
         {
             user.Cert_User = "wrong";
-            GetTrainPlanGroupDataType groups = await HttpAction.HttpGetTrainPlanGroupOnLine(user);
+            GetTrainPlanGroupDataType groups = await HttpAction.HttpGetTrainPlanGroupOnLine(user, Url);
             Assert.False(groups.Result);
             Assert.Empty(groups.PlanGroups);
         }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SQLite;
+using System.IO;
 using Newtonsoft.Json;
 using WinPadTrainingApp.DAL;
 using WinPadTrainingApp.Model;
@@ -72,7 +74,13 @@ namespace WinPadTrainingApp.Tests
             DAL_TrainingHistoryData.SaveTrainingData(training, Summary());
 
             string id = LastSummaryRow()[6].ToString();
-            Assert.Equal(json.Length / 30000 + 1, Convert.ToInt32(Sqlite.ExecuteDataset($"select count(*) from TrainingDetailData where TrainingID = '{id}'").Tables[0].Rows[0][0]));
+            using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TrainingHistory.db")))
+            using (SQLiteCommand count = new SQLiteCommand("select count(*) from TrainingDetailData where TrainingID = @id", connection))
+            {
+                connection.Open();
+                count.Parameters.AddWithValue("@id", id);
+                Assert.Equal(json.Length / 30000 + 1, Convert.ToInt32(count.ExecuteScalar()));
+            }
             List<RealTimeData> back = DAL_TrainingHistoryData.GetHistroyDetailDataFromLocal(id);
             Assert.Equal(json, JsonConvert.SerializeObject(back));
         }
