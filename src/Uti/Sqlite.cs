@@ -22,7 +22,7 @@ namespace WinPadTrainingApp.Uti
         private static readonly object obj = new object();
         private static bool created;
 
-        private static SQLiteConnection Open()
+        internal static SQLiteConnection Open()
         {
             SQLiteConnection connection = new SQLiteConnection(connectionString);
             connection.Open();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using System.IO;
 using Newtonsoft.Json;
 using WinPadTrainingApp.DAL;
 using WinPadTrainingApp.Model;
@@ -74,10 +73,9 @@ namespace WinPadTrainingApp.Tests
             DAL_TrainingHistoryData.SaveTrainingData(training, Summary());
 
             string id = LastSummaryRow()[6].ToString();
-            using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TrainingHistory.db")))
+            using (SQLiteConnection connection = Sqlite.Open())
             using (SQLiteCommand count = new SQLiteCommand("select count(*) from TrainingDetailData where TrainingID = @id", connection))
             {
-                connection.Open();
                 count.Parameters.AddWithValue("@id", id);
                 Assert.Equal(json.Length / 30000 + 1, Convert.ToInt32(count.ExecuteScalar()));
             }
