@@ -18,7 +18,7 @@ namespace WinPadTrainingApp
         public static object _object = new object();
         public static bool _NetworkStatus = false;
         private static int MaxTimeOut = 1000;
-        public static async Task<GetScanIdDataType> HttpGetScanId(GetScanIdDataType _data, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetScanIdDataType> HttpGetScanId(GetScanIdDataType _data, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             ToolClass.printDebugMessage("HttpGetScanId");
             GetScanIdDataType data = _data;
@@ -76,7 +76,7 @@ namespace WinPadTrainingApp
             return data;
         }
 
-        public static async Task<GetLoginResultDataType> HttpGetLoginResult(GetLoginResultDataType _data, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetLoginResultDataType> HttpGetLoginResult(GetLoginResultDataType _data, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             GetLoginResultDataType data = _data;
             string status = "";
@@ -147,7 +147,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<RegisterAndLoginDataType> HttpRegister(string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<RegisterAndLoginDataType> HttpRegister(string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http register");
@@ -184,7 +184,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static RegisterAndLoginDataType HttpLogin(int deviceId, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static RegisterAndLoginDataType HttpLogin(int deviceId, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http login");
@@ -220,13 +220,14 @@ namespace WinPadTrainingApp
                 ToolClass.printDebugMessage(string.Format("设备登录信息({0}):{1}", data.Result, data.LoginInfo));
                 return data;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ToolClass.printErrorMessage(ex.Message);
                 return data;
             }
         }
 
-        public static async Task<RegisterAndLoginDataType> HttpLoginAsync(int deviceId, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<RegisterAndLoginDataType> HttpLoginAsync(int deviceId, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             RegisterAndLoginDataType data = new RegisterAndLoginDataType();
             ToolClass.printDebugMessage("http login");
@@ -261,14 +262,15 @@ namespace WinPadTrainingApp
                 ToolClass.printDebugMessage(string.Format("设备登录信息({0}):{1}", data.Result, data.LoginInfo));
                 return data;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ToolClass.printErrorMessage(ex.Message);
                 return data;
             }
         }
 
 
-        public static async Task<bool> HttpSendData(string sendMessage, DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<bool> HttpSendData(string sendMessage, DeviceInfoMode settings, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             if (_NetworkStatus == false)
             {
@@ -312,7 +314,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static bool HttpTrainingPlanClose(DeviceInfoMode settings, TrainingResultSummaryData trainingResult, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static bool HttpTrainingPlanClose(DeviceInfoMode settings, TrainingResultSummaryData trainingResult, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             if (_NetworkStatus == false)
             {
@@ -338,17 +340,26 @@ namespace WinPadTrainingApp
 
 
             request.AddBody(jsonString);
-            var response = client.Execute(request);
-            var content = response.Content;
+            try
+            {
+                var response = client.Execute(request);
+                var content = response.Content;
 
-            JObject jobject = JObject.Parse(content);
-            bool ret = false;
-            if (jobject.ContainsKey("success"))
-                ret = (bool)jobject["success"];
-            return ret;
+                JObject jobject = JObject.Parse(content);
+                bool ret = false;
+                if (jobject.ContainsKey("success"))
+                    ret = (bool)jobject["success"];
+                return ret;
+            }
+            catch (Exception ex)
+            {
+                ToolClass.printErrorMessage("训练计划关闭失败");
+                ToolClass.printErrorMessage(ex.ToString());
+                return false;
+            }
         }
 
-        public static async Task<SystemSettingDataType> HttpGetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<SystemSettingDataType> HttpGetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             SystemSettingDataType settingDataType = _settingDataType;
             if (settingDataType.DeviceInfo.LoginUserID <= 0)
@@ -366,10 +377,10 @@ namespace WinPadTrainingApp
 
             request.AddHeader("x-unicorn-token", settingDataType.DeviceInfo.Cert_User);
 
-            var response = await client.ExecuteAsync(request);
-            var content = response.Content;
             try
             {
+                var response = await client.ExecuteAsync(request);
+                var content = response.Content;
                 JObject jobject = JObject.Parse(content);
                 bool ret = false;
                 if (jobject.ContainsKey("success"))
@@ -411,7 +422,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<SystemSettingDataType> HttpSetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<SystemSettingDataType> HttpSetSystemDetail(SystemSettingDataType _settingDataType, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             SystemSettingDataType settingDataType = _settingDataType;
             try
@@ -460,7 +471,7 @@ namespace WinPadTrainingApp
             }
 
         }
-        public static async Task<GetHistoryModelDataType> HttpGetHistoryOnLine(DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetHistoryModelDataType> HttpGetHistoryOnLine(DeviceInfoMode settings, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             GetHistoryModelDataType historyModel = new GetHistoryModelDataType();
             try
@@ -514,7 +525,7 @@ namespace WinPadTrainingApp
                 return historyModel;
             }
         }
-        public static async Task<GetHistorySummaryDataType> HttpGetHistorySummaryOnLine(DeviceInfoMode deviceInfo, HistoryDataItem historyInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetHistorySummaryDataType> HttpGetHistorySummaryOnLine(DeviceInfoMode deviceInfo, HistoryDataItem historyInfo, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             GetHistorySummaryDataType historySummary = new GetHistorySummaryDataType();
             try
@@ -605,7 +616,7 @@ namespace WinPadTrainingApp
             item.CountAll = httpItems.allVal.HasValue ? Math.Round((double)httpItems.allVal.Value, 1) : 0;
         }
 
-        public static async Task<GetTrainPlanGroupDataType> HttpGetTrainPlanGroupOnLine(DeviceInfoMode settings, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetTrainPlanGroupDataType> HttpGetTrainPlanGroupOnLine(DeviceInfoMode settings, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             GetTrainPlanGroupDataType retData = new GetTrainPlanGroupDataType();
             retData.PlanGroups = new System.Collections.ObjectModel.ObservableCollection<PlanGroupListModel>();
@@ -658,7 +669,7 @@ namespace WinPadTrainingApp
                 return retData;
             }
         }
-        public static async Task<GetTrainPlanItemsDataType> HttpGetTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<GetTrainPlanItemsDataType> HttpGetTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             GetTrainPlanItemsDataType retData = new GetTrainPlanItemsDataType();
             retData.PlanItems = new System.Collections.ObjectModel.ObservableCollection<PlanItemListModel>();
@@ -714,7 +725,7 @@ namespace WinPadTrainingApp
             }
         }
 
-        public static async Task<bool> HttpDelTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "http://api.fitness-cloud.example/api/fitness")
+        public static async Task<bool> HttpDelTrainPlanItemsOnLine(DeviceInfoMode settings, PlanGroupListModel planGroupInfo, string commonUrl = "https://api.fitness-cloud.example/api/fitness")
         {
             try
             {

@@ -115,62 +115,73 @@ namespace WinPadTrainingApp
         /// </summary>
         private async void UpdateDeviceLogin()
         {
-            RegisterAndLoginDataType loginResult = new RegisterAndLoginDataType();
-            if (loginInfo == null)
+            // An exception here would not reach the exchange loop's catch: this method is async
+            // void, so it is caught and logged here, once per message like the loop does.
+            try
             {
-                if (ToolClass.TimeDiff(realTimeRegist) > 60000)//设备没ID
+                RegisterAndLoginDataType loginResult = new RegisterAndLoginDataType();
+                if (loginInfo == null)
                 {
-                    // The timestamp is set before the call, so a failed registration also waits
-                    // the full minute.
-                    realTimeRegist = DateTime.Now;
-                    loginResult = await HttpAction.HttpRegister(HttpUrl);
-                    if (!loginResult.Result)
-                        return;
-                }
-                else
-                    return;
-            }
-            else
-            {
-                int dId = loginInfo.data.deviceId;
-                //已登录：登录超过1小时且网络正常时重新登录
-                //未登录：网络正常时每1分钟尝试一次，网络断开时也每1分钟尝试一次
-                if ((LoggedIn && ToolClass.TimeDiff(realTimeLogin) > 3600000 && HttpAction._NetworkStatus) ||
-                      (!LoggedIn && ToolClass.TimeDiff(realTimeLogin) > 60000 && HttpAction._NetworkStatus) ||
-                      (!LoggedIn && ToolClass.TimeDiff(noNetworkLogin) > 60000 && !HttpAction._NetworkStatus))
-                {
-                    loginResult = HttpAction.HttpLogin(dId, HttpUrl);
-                    noNetworkLogin = DateTime.Now;//update this whenever, because "noNetworkLogin" only used if LoggedIn not true, it can be updated whenever
-                    ToolClass.printDebugMessage("Device Login In:" + loginResult.LoginInfo);
-                    if (!loginResult.Result)
+                    if (ToolClass.TimeDiff(realTimeRegist) > 60000)//设备没ID
                     {
-                        LoggedIn = false;
-                        ToolClass.printErrorMessage("设备登录报错");
-                        return;
+                        // The timestamp is set before the call, so a failed registration also waits
+                        // the full minute.
+                        realTimeRegist = DateTime.Now;
+                        loginResult = await HttpAction.HttpRegister(HttpUrl);
+                        if (!loginResult.Result)
+                            return;
                     }
-                    realTimeLogin = DateTime.Now;
-                    LoggedIn = true;
+                    else
+                        return;
                 }
                 else
-                    return;
-            }
-
-            JObject jsonObj = JObject.Parse(loginResult.LoginInfo);
-            bool ret = false;
-            if (jsonObj.ContainsKey("success"))
-            {
-                ret = (bool)jsonObj["success"];
-
-                if (ret)//登录返回成功，有设备ID
                 {
-                    loginInfo = JsonConvert.DeserializeObject<HttpDeviceLoginInfo>(loginResult.LoginInfo);
-                    UserData.DeviceInfo.DeviceId = loginInfo.data.deviceId;
-                    UserData.DeviceInfo.Cert_Device = loginInfo.data.token;
-                    // The whole response is saved so InitDevicLogin can restore ID and token on
-                    // the next start.
-                    Properties.Settings.Default.DeviceLoginInfo = loginResult.LoginInfo;
-                    Properties.Settings.Default.Save();
+                    int dId = loginInfo.data.deviceId;
+                    //已登录：登录超过1小时且网络正常时重新登录
+                    //未登录：网络正常时每1分钟尝试一次，网络断开时也每1分钟尝试一次
+                    if ((LoggedIn && ToolClass.TimeDiff(realTimeLogin) > 3600000 && HttpAction._NetworkStatus) ||
+                          (!LoggedIn && ToolClass.TimeDiff(realTimeLogin) > 60000 && HttpAction._NetworkStatus) ||
+                          (!LoggedIn && ToolClass.TimeDiff(noNetworkLogin) > 60000 && !HttpAction._NetworkStatus))
+                    {
+                        loginResult = HttpAction.HttpLogin(dId, HttpUrl);
+                        noNetworkLogin = DateTime.Now;//update this whenever, because "noNetworkLogin" only used if LoggedIn not true, it can be updated whenever
+                        ToolClass.printDebugMessage("Device Login In:" + loginResult.LoginInfo);
+                        if (!loginResult.Result)
+                        {
+                            LoggedIn = false;
+                            ToolClass.printErrorMessage("设备登录报错");
+                            return;
+                        }
+                        realTimeLogin = DateTime.Now;
+                        LoggedIn = true;
+                    }
+                    else
+                        return;
                 }
+
+                JObject jsonObj = JObject.Parse(loginResult.LoginInfo);
+                bool ret = false;
+                if (jsonObj.ContainsKey("success"))
+                {
+                    ret = (bool)jsonObj["success"];
+
+                    if (ret)//登录返回成功，有设备ID
+                    {
+                        loginInfo = JsonConvert.DeserializeObject<HttpDeviceLoginInfo>(loginResult.LoginInfo);
+                        UserData.DeviceInfo.DeviceId = loginInfo.data.deviceId;
+                        UserData.DeviceInfo.Cert_Device = loginInfo.data.token;
+                        // The whole response is saved so InitDevicLogin can restore ID and token on
+                        // the next start.
+                        Properties.Settings.Default.DeviceLoginInfo = loginResult.LoginInfo;
+                        Properties.Settings.Default.Save();
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                if (_lastError != e.Message)
+                    ToolClass.printErrorMessage(e.Message);
+                _lastError = e.Message;
             }
         }
 

@@ -40,7 +40,7 @@ namespace WinPadTrainingApp.DAL
                             +$"{data.TrainingMode},"
                             + "'" + data.StartTime.DateTimeToDBStr() + "'" + ","
                             + "'" + data.StopTime.DateTimeToDBStr() + "'" + ","
-                            +$"'{0}',"
+                            +$"'{UserSettingsDataModel.Instance.DeviceInfo.LoginUserID}',"
                             +$"{summaryData.Power.FinishedFlag & summaryData.Speed.FinishedFlag & summaryData.Strength.FinishedFlag & summaryData.Energe.FinishedFlag & summaryData.RFD.FinishedFlag & summaryData.Pos.FinishedFlag & summaryData.Count.FinishedFlag} ,"
                             + $"'{jsonSummary.Replace("'", "''")}',"
                             + $"{summaryData.Count.Tartget},{summaryData.Count.MaxValue}"

@@ -211,6 +211,8 @@ namespace WinPadTrainingApp.Model
                 // when dataIndex is negative.
                 List<RealTimeData> values = type == GetChartDataType.All ? RealTimeDatas : RealTimeDatas.Where(o => o.Co == (dataIndex >= 0 ? dataIndex : this.AlreadyIndex)).ToList();
                 ChartViewData chartData = new ChartViewData();
+                // Starts at the first repetition shown, so no empty entry is added before it.
+                prev_co = values.Select(o => o.Co).FirstOrDefault();
 
                 foreach (var item in values)
                 {
@@ -511,7 +513,7 @@ namespace WinPadTrainingApp.Model
                         AvgConPowerResult.Add(index, conValues.Average(o => Math.Abs(o.Po)));
                         AvgConSpeedResult.Add(index, conValues.Average(o => Math.Abs(o.Sp)));
 
-                        MaxConRFDResult.Add(index, OnceDatas.Max(o => o.RFD));
+                        MaxConRFDResult.Add(index, conValues.Max(o => o.RFD));
 
                     }
                     else
@@ -533,7 +535,7 @@ namespace WinPadTrainingApp.Model
                         AvgEccPowerResult.Add(index, eccValues.Average(o => Math.Abs(o.Po)));
                         AvgEccSpeedResult.Add(index, eccValues.Average(o => Math.Abs(o.Sp)));
 
-                        MaxEccRFDResult.Add(index, 0);
+                        MaxEccRFDResult.Add(index, eccValues.Max(o => o.RFD));
                     }
                     else
                     {

@@ -84,7 +84,7 @@ namespace WinPadTrainingApp.Model
         {
             this.PlanGroupName = item.pgName;
             this.GroupID = item.planGroupId;
-            this.groupIconPath = item.coverPicture;
+            this.GroupIconPath = item.coverPicture;
             // Completed/total as a percentage, rounded to two places first: planSchedule 3 with
             // planAmount 4 gives 0.75, then 75. Unlike the history progress, the result is not
             // cast to int.

@@ -169,18 +169,18 @@ namespace WinPadTrainingApp.Model
             userId = data.userId;
             // A missing (null) measurement shows as "-".
             ConStrengthValue = data.powerIn.HasValue?data.powerIn.ToString():"-";
-            eccStrengthValue = data.powerOut.HasValue ? data.powerOut.ToString() :"-";
-            conSpeedValue = data.speedIn.HasValue ? data.speedIn.ToString() :"-";
+            EccStrengthValue = data.powerOut.HasValue ? data.powerOut.ToString() :"-";
+            ConSpeedValue = data.speedIn.HasValue ? data.speedIn.ToString() :"-";
             EccSpeedValue = data.speedOut.HasValue ? data.speedOut.ToString() : "-";
             ElasticityValue = data.elasticRatio.HasValue ? data.elasticRatio.ToString() : "-";
-            resistanceValue = data.resistanceRatio.HasValue ? data.resistanceRatio.ToString() : "-";
+            ResistanceValue = data.resistanceRatio.HasValue ? data.resistanceRatio.ToString() : "-";
             DeviceInfoMode sysSettings = UserSettingsDataModel.Instance.DeviceInfo;
             GetHistorySummaryDataType historyModel = await HttpAction.HttpGetHistorySummaryOnLine(sysSettings, data, Properties.Settings.Default.ApiUrl);
             // Progress text is achieved/target, e.g. MaxValue 12 with Tartget 16 gives "12/16".
             ProgressbarValueStr = historyModel.HistorySummary.Count.MaxValue.ToString() + "/" + historyModel.HistorySummary.Count.Tartget.ToString();
             // The ratio is rounded to two places before scaling: 12/16 = 0.75 gives 75, and 1/3
-            // gives 0.33, then 33.
-            ProgressbarValueD = (int)(Math.Round(historyModel.HistorySummary.Count.MaxValue / (double)historyModel.HistorySummary.Count.Tartget, 2) * 100);
+            // gives 0.33, then 33. The scaled value is rounded again, so 0.29 gives 29.
+            ProgressbarValueD = (int)Math.Round(Math.Round(historyModel.HistorySummary.Count.MaxValue / (double)historyModel.HistorySummary.Count.Tartget, 2) * 100);
             // The ShowSummaryItems setter recomputes both progress values from the same Count
             // data, so they come out the same as the two lines above.
             ShowSummaryItems = historyModel.HistorySummary;
@@ -200,7 +200,7 @@ namespace WinPadTrainingApp.Model
                 if (showSummaryItems != null)
                 {
                     ProgressbarValueStr = showSummaryItems.Count.MaxValue.ToString() + "/" + showSummaryItems.Count.Tartget.ToString();
-                    ProgressbarValueD = (int)(Math.Round(showSummaryItems.Count.MaxValue / (double)showSummaryItems.Count.Tartget, 2) * 100);
+                    ProgressbarValueD = (int)Math.Round(Math.Round(showSummaryItems.Count.MaxValue / (double)showSummaryItems.Count.Tartget, 2) * 100);
                 }                
             }
         }

@@ -102,7 +102,7 @@ namespace WinPadTrainingApp.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://api.fitness-cloud.example/api/fitness")]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.fitness-cloud.example/api/fitness")]
         public string ApiUrl {
             get {
                 return ((string)(this["ApiUrl"]));

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using FitnessCloudServer;
@@ -191,6 +192,38 @@ namespace WinPadTrainingApp.Tests
             GetHistorySummaryDataType stats = await HttpAction.HttpGetHistorySummaryOnLine(user, new HistoryDataItem { planId = 56, userId = 7 }, Url);
             Assert.True(stats.Result);
             Assert.Equal((16.0, 16, true, 350.2), (stats.HistorySummary.Count.MaxValue, stats.HistorySummary.Count.Tartget, stats.HistorySummary.Count.FinishedFlag, stats.HistorySummary.Power.MaxValue));
+        }
+
+        [Fact]
+        public async Task UnreachableServiceGivesFailureNotAnException()
+        {
+            string closed = "http://127.0.0.1:9/api/fitness";
+            user.PlanID = 56;
+            Assert.False(HttpAction.HttpTrainingPlanClose(user, new TrainingResultSummaryData(), closed));
+            Assert.False((await HttpAction.HttpGetSystemDetail(new SystemSettingDataType { DeviceInfo = user }, closed)).Result);
+        }
+
+        [Fact]
+        public void RegisterReplyWithoutDataDoesNotEndTheProgram()
+        {
+            // A service that answers the device's register request with success and no data.
+            TcpListener api = new TcpListener(IPAddress.Loopback, 0);
+            api.Start();
+            Properties.Settings.Default["ApiUrl"] = $"http://127.0.0.1:{((IPEndPoint)api.LocalEndpoint).Port}/api/fitness";
+            UserSettingsDataModel.Instance.DeviceInfo = new DeviceInfoMode();
+            StartController();
+            Assert.True(SpinWait.SpinUntil(api.Pending, 5000));
+            using (TcpClient client = api.AcceptTcpClient())
+            {
+                NetworkStream stream = client.GetStream();
+                Assert.True(stream.Read(new byte[4096], 0, 4096) > 0);
+                byte[] reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 16\r\nConnection: close\r\n\r\n{\"success\":true}");
+                stream.Write(reply, 0, reply.Length);
+            }
+            // The missing data must not end the process (as an exception thrown there would).
+            Thread.Sleep(500);
+            api.Stop();
+            Assert.Equal("", Properties.Settings.Default.DeviceLoginInfo);
         }
 
         [Fact]

@@ -85,6 +85,11 @@ namespace WinPadTrainingApp.Tests
             Assert.Equal(new[] { 50, 50, 50 }, result.RealTimeDatas.GroupBy(d => d.Co).Select(g => g.Count()));
             Assert.InRange(result.RealTimeDatas.Where(d => d.TS == RealTimeDataType.Con).Max(d => d.St), 20f, 24.1f);
             Assert.InRange(result.RealTimeDatas.Where(d => d.TS == RealTimeDataType.Ecc).Max(d => d.St), 25f, 30.1f);
+            // Each phase's peak RFD comes from that phase's samples; one repetition is one curve.
+            List<RealTimeData> second = result.RealTimeDatas.Where(d => d.Co == 1).ToList();
+            Assert.Equal(second.Where(d => d.TS == RealTimeDataType.Con).Max(d => d.RFD), result.BarChartResult.MaxConRFDResult[1], 3);
+            Assert.Equal(second.Where(d => d.TS == RealTimeDataType.Ecc).Max(d => d.RFD), result.BarChartResult.MaxEccRFDResult[1], 3);
+            Assert.Single(result.GetChartData(GetChartDataType.Once, ChartViewVeType.ChartStrength, ChartViewHoType.ChartTime, 1));
             Assert.Equal(3, pullEnd);
             Assert.True(rising >= 3 && realTime >= 150 && chart >= 150);
             Assert.Equal(DeviceStatus.Training, data.DeviceStatus);

@@ -21,6 +21,7 @@ namespace WinPadTrainingApp.Tests
             training.StartTime = DateTime.Now.AddMinutes(-5);
             training.StopTime = DateTime.Now;
             training.RealTimeDatas = Samples(10);
+            UserSettingsDataModel.Instance.DeviceInfo.LoginUserID = 0;
         }
 
         private static List<RealTimeData> Samples(int repetitions)
@@ -51,6 +52,8 @@ namespace WinPadTrainingApp.Tests
         [Fact]
         public void SavedTrainingIsStoredWithTheTypesTheListingReads()
         {
+            // The row is kept under the logged-in user's id, which the listing filters on.
+            UserSettingsDataModel.Instance.DeviceInfo.LoginUserID = 8;
             DAL_TrainingHistoryData.SaveTrainingData(training, Summary());
 
             DataRow row = LastSummaryRow();
@@ -61,7 +64,7 @@ namespace WinPadTrainingApp.Tests
             Assert.Equal(20.5, stored.Settings.ConStrength);
             Assert.Equal(0.8, stored.Settings.EccSpeed);
             Assert.Equal(73.5f, stored.Power.MaxValue);
-            Assert.Equal(new[] { 12, 10, 0 }, new[] { Convert.ToInt32(row[4]), Convert.ToInt32(row[5]), Convert.ToInt32(row[7]) });
+            Assert.Equal(new[] { 12, 10, 8 }, new[] { Convert.ToInt32(row[4]), Convert.ToInt32(row[5]), Convert.ToInt32(row[7]) });
         }
 
         [Fact]
