@@ -44,6 +44,8 @@ namespace WinPadTrainingApp.UC
         private void CartesianChart_MouseDown(object sender, MouseButtonEventArgs e)
         {
             pressed = true;
+            // Captured, so the release reaches this chart even when it happens outside it.
+            ((UIElement)sender).CaptureMouse();
             startX = (int)e.GetPosition(this).X;
             ((PrintConfigViewModel)DataContext).ButtonEvent(pressed);
         }
@@ -51,6 +53,7 @@ namespace WinPadTrainingApp.UC
         private void CartesianChart_MouseUp(object sender, MouseButtonEventArgs e)
         {
             pressed = false;
+            ((UIElement)sender).ReleaseMouseCapture();
             ((PrintConfigViewModel)DataContext).ButtonEvent(pressed);
             startX = 0;
         }

@@ -27,6 +27,8 @@ namespace WinPadTrainingApp.View
         private void CartesianChart_MouseDown(object sender, MouseButtonEventArgs e)
         {
             pressed = true;
+            // Captured, so the release reaches this chart even when it happens outside it.
+            ((UIElement)sender).CaptureMouse();
             startX = (int)e.GetPosition(this).X;
             ((TrainingModeViewModel2)DataContext).ButtonEvent(pressed);
         }
@@ -34,6 +36,7 @@ namespace WinPadTrainingApp.View
         private void CartesianChart_MouseUp(object sender, MouseButtonEventArgs e)
         {
             pressed = false;
+            ((UIElement)sender).ReleaseMouseCapture();
             ((TrainingModeViewModel2)DataContext).ButtonEvent(pressed);
             startX = 0;
         }

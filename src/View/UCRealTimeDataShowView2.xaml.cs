@@ -213,8 +213,9 @@ namespace WinPadTrainingApp.View
             ValueKeyList[posLocation] = tempStr2;
 
             InitViewShow();
-            // Redraws from the maxima with no unit conversion.
-            UpdateData(lastMaxData,false);
+            // Redraws from a copy of the maxima, which are kept as received, so strength is
+            // converted like live data and the stored maxima stay unconverted.
+            UpdateData(new Dictionary<string, double>(lastMaxData));
            
         }
 
@@ -239,7 +240,8 @@ namespace WinPadTrainingApp.View
             {
                 string strengthKey = paramValueKey.strength.ToString();
                 // Converts in place, so the caller's dictionary, lastData included, holds pounds
-                // afterwards. Replays pass false to skip this.
+                // afterwards. Replays of lastData pass false to skip this; the maxima are passed
+                // as a copy.
                 if (PowerUnit == false && fromDeviceUpdate) dictValue[strengthKey] = ToolClass.KgToLb(dictValue[strengthKey]);        
                 RightDashBoard.CurrentValue  = dictValue[ValueKeyList[1]];
                 LeftDashBoard.CurrentValue = dictValue[ValueKeyList[0]];
@@ -258,7 +260,7 @@ namespace WinPadTrainingApp.View
             // PowerUnitChange.
             this.Dispatcher.BeginInvoke((Action)(()=>
             {
-            UpdateData(lastMaxData, false);
+            UpdateData(new Dictionary<string, double>(lastMaxData));
             }));
         }
 

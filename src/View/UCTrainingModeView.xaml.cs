@@ -36,6 +36,8 @@ namespace WinPadTrainingApp.View
         private void CartesianChart_MouseDown(object sender, MouseButtonEventArgs e)
         {
             pressed = true;
+            // Captured, so the release reaches this chart even when it happens outside it.
+            ((UIElement)sender).CaptureMouse();
             //获取开始位置
             startX = (int)e.GetPosition(this).X;
             // DataContext must be a TrainingModeViewModel, or this cast throws.
@@ -45,6 +47,7 @@ namespace WinPadTrainingApp.View
         private void CartesianChart_MouseUp(object sender, MouseButtonEventArgs e)
         {
             pressed = false;
+            ((UIElement)sender).ReleaseMouseCapture();
             TrainingModeViewModel vmodel = (TrainingModeViewModel)this.DataContext;
             vmodel.ButtonEvent(pressed);
             startX = 0;

@@ -234,10 +234,13 @@ namespace WinPadTrainingApp.ViewModel
                     UserData.Settings = retData.SystemSettings;
                     if (loginResult == true)
                     {
-                        // EnterTraining changes a bound property, so it runs on the UI thread.
+                        // EnterTraining changes a bound property, so it runs on the UI thread. It
+                        // stops the timer, so a later overlapping tick that also sees true does not
+                        // enter again.
                         DispatcherHelper.CheckBeginInvokeOnUI(() =>
                         {
-                            EnterTraining();
+                            if (timer.Enabled)
+                                EnterTraining();
                         });
                     }//end if
                 }
@@ -305,6 +308,7 @@ namespace WinPadTrainingApp.ViewModel
             // Each call writes a new file with a unique name, so QrCodePath always changes.
             string QrPath = tempQrCodePath + Guid.NewGuid().ToString() + ".png";
             bmp.Save(QrPath);
+            bmp.Dispose();
             return QrPath;
         }//end method
         #endregion end 生成二维码

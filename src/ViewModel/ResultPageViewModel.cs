@@ -76,7 +76,8 @@ namespace WinPadTrainingApp.ViewModel
 
         private void DoResultCmd(string param)
         {
-            PrintConfigView printConfigView = new PrintConfigView();
+            // Made only by the two print cases, which show it.
+            PrintConfigView printConfigView;
             PrintConfigViewModel printConfigViewModel = new PrintConfigViewModel();
             TrainingResultSummaryData summaryData;
             switch (param)
@@ -127,6 +128,7 @@ namespace WinPadTrainingApp.ViewModel
                     // Only this case hands the current training's real-time data to the print view
                     // model.
                     printConfigViewModel.RealTimeData = UserData.TrainingResult.RealTimeDatas;
+                    printConfigView = new PrintConfigView();
                     printConfigView.DataContext = printConfigViewModel;
 
                     printConfigView.Topmost = true;
@@ -138,6 +140,7 @@ namespace WinPadTrainingApp.ViewModel
                     break;
                 case "HistoryPrint":
 
+                    printConfigView = new PrintConfigView();
                     printConfigView.DataContext = printConfigViewModel;
 
                     printConfigView.Topmost = true;

@@ -42,7 +42,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 userContentRealTime = value;
-                RaisePropertyChanged(() => this.userContentRealTime);
+                RaisePropertyChanged(() => UserContentRealTime);
             }
         }
         UserControl userContentChartView;
@@ -52,7 +52,7 @@ namespace WinPadTrainingApp.ViewModel
             set
             {
                 userContentChartView = value;
-                RaisePropertyChanged(() => this.userContentChartView);
+                RaisePropertyChanged(() => UserContentChartView);
 
             }
         }
@@ -291,10 +291,11 @@ namespace WinPadTrainingApp.ViewModel
                     CurrenRtDataList.Add(data);
 
                     // Samples are held in tempRtData and drawn in batches once TimeDiff since the
-                    // last batch exceeds 500. This limits how often the bound point collections,
-                    // and so the chart, change.
+                    // last batch exceeds 500; the sample that ends the wait is drawn with them. This
+                    // limits how often the bound point collections, and so the chart, change.
                     if (ToolClass.TimeDiff(RtDataUpdate) > 500)
                     {
+                        tempRtData.Add(data);
                         for(int i = 0; i < tempRtData.Count; i++)
                             UpdateChartViewData(tempRtData[i]);
                         tempRtData.Clear();

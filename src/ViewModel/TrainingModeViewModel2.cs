@@ -392,9 +392,10 @@ namespace WinPadTrainingApp.ViewModel
                     CurrenRtDataList.Add(data);
                     // Samples arriving within 500 of RtDataUpdate, as measured by
                     // ToolClass.TimeDiff, are only buffered. The first sample past that window
-                    // draws the whole buffer in arrival order and restarts the window.
+                    // joins the buffer, draws it whole in arrival order and restarts the window.
                     if (ToolClass.TimeDiff(RtDataUpdate) > 500)
                     {
+                        tempRtData.Add(data);
                         for (int i = 0; i < tempRtData.Count; i++)
                             UpdateChartViewData(tempRtData[i]);
                         tempRtData.Clear();

@@ -417,6 +417,7 @@ namespace WinPadTrainingApp.ViewModel
                     //如果超过500ms没有更新则更新
                     if (ToolClass.TimeDiff(RtDataUpdate) > 500)
                     {
+                        tempRtData.Add(data);
                         for (int i = 0; i < tempRtData.Count; i++)
                             UpdateChartViewData(tempRtData[i]);
 

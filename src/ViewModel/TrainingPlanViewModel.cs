@@ -102,7 +102,8 @@ namespace WinPadTrainingApp.ViewModel
         {
             if (index == currIndex) return;
             // 获取计划操作项明细
-            foreach (var item in PlanSummaryDatas)
+            // A copy is walked, as a refresh may replace the groups while the request below runs.
+            foreach (var item in PlanSummaryDatas.ToList())
             {
                 // Every other group is deselected in the same pass, so at most the matching group
                 // stays marked.
@@ -186,13 +187,16 @@ namespace WinPadTrainingApp.ViewModel
             int newIndex = 0;
             // newIndex is a 0-based list position, while GroupIndex is 1-based: the third group
             // gets newIndex 2 and GroupIndex 3. With no match, newIndex stays 0, so the first
-            // group's items are shown and no group is marked selected.
+            // group's items are shown and no group is marked selected; currIndex is then 0, so
+            // tapping any group selects it.
+            currIndex = 0;
             foreach (var item in planGroupData.PlanGroups)
             {
                 if (item.GroupID == selectedPlanGroupId)
                 {
                     item.Selected = true;
                     newIndex = index;
+                    currIndex = index + 1;
                 }
                 index++;
                 item.GroupIndex = index;
